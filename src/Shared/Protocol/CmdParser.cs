@@ -92,11 +92,13 @@ namespace LANNOTRA
             {
                 b = true;
                 chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.Length - 1, 1), 16);
+                ReadDICntCmd(io, ref p, chIndex);
             }
             else if (p.cmdName.IndexOf("Clear DI Counter") >= 0)
             {
                 b = true;
                 chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.Length - 1, 1), 16);
+                ClearDICntCmd(io, ref p, chIndex);
             }
             else if (p.cmdName == "Read DI")
             {
@@ -188,6 +190,7 @@ namespace LANNOTRA
             }
             else if (p.cmdName == "Read GPS")
             {
+                b = true;
                 Get_GPS_DataCmd(io, ref p);
             }
 
