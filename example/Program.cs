@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using LANNOTRA;
+
+namespace Example
+{
+    //lists a module's commands with the command string each builds, then reads the module's status
+    //dotnet run --project example -- <host> <port> <moduleID> <address> <useProtocol>
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            CIO io = new CIO();
+            io.host = args[0];
+            io.port = Convert.ToInt32(args[1]);
+            io.module.ID = args[2];
+            io.netAddress = Convert.ToInt16(args[3], 16);
+            io.useProtocol = Convert.ToInt16(args[4]);
+            List<string> cmdList = new List<string>();
+            if (!CmdParser.LoadSupportCmdName(io, cmdList))
+            {
+                Console.WriteLine("Module {0} is not supported", args[2]);
+                return 1;
+            }
+            foreach (string name in cmdList)
+            {
+                CmdDebug c = new CmdDebug(name);
+                CmdParser.GetCmdByName(io, ref c);
+                Console.WriteLine("{0,-26}{1}", name, c.cmd);
+            }
+            CmdDebug p = new CmdDebug("Status");
+            Int16 alarmStatus = 0, doVal = 0, diVal = 0;
+            Int16 ret = CmdParser.GetSimpleAI_AlarmStatus_DIO(io, ref p, ref alarmStatus, ref doVal, ref diVal);
+            Console.WriteLine("Status read {0}: alarm status {1}, DO {2:X2}, DI {3:X2}", ret == 0 ? "OK" : "failed (" + ret + ")", alarmStatus, doVal, diVal);
+            Console.WriteLine("Sent {0}, received {1} in {2} ms", p.cmd, p.rec, p.responseTime);
+            return ret;
+        }
+    }
+}
