@@ -1,5 +1,6 @@
-// Stand-in for a real I/O module behind a serial-to-Ethernet gateway: one simulated module on a TCP port of this
-// machine that answers DCON lines and Modbus RTU / ASCII frames from its own state, as shared/GAPS.md ("The device") says.
+// Stand-in for a real I/O module behind a serial-to-Ethernet gateway, a test double and not a device driver: one
+// simulated module on a TCP port of this machine that keeps DO, DI, alarm mode and the high and low latch bytes, and
+// answers DCON lines and Modbus RTU / ASCII frames to its own address from that state (another address: no reply).
 using System;
 using System.Collections.Generic;
 using System.Net;

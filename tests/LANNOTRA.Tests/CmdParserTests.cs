@@ -88,6 +88,16 @@ namespace LANNOTRA.Tests
             io = LoadModule("87211", 0);
             Assert.Equal("#01", Cmd(io, "Read GPS"));
 
+            //channel numbers of two hex digits
+            Assert.Equal("#01D701", Cmd(LoadModule("87041", 0), "Write DO Bit 1F"));
+            Assert.Equal("01 05 00 1F FF 00", Cmd(LoadModule("87041", 1), "Write DO Bit 1F"));
+            Assert.Equal("#011A", Cmd(LoadModule("87040", 0), "Read DI Counter 1A"));
+            Assert.Equal("$01C10", Cmd(LoadModule("87040", 0), "Clear DI Counter 10"));
+
+            //"Read AI" without a channel reads the module's whole AI
+            Assert.Equal("#01", Cmd(LoadModule("7033", 0), "Read AI"));
+            Assert.Equal("01 04 00 00 00 03", Cmd(LoadModule("7033", 1), "Read AI"));
+
             CmdDebug p = new CmdDebug("Read Everything");
             Assert.False(CmdParser.GetCmdByName(io, ref p));
             Assert.Equal(string.Empty, p.cmd);
@@ -121,8 +131,11 @@ namespace LANNOTRA.Tests
             Assert.Equal(new[] { "DI 0", "DI 1", "DI 2", "DI 3" }, discrete.Select(r => r.regName));
             Assert.Equal(20, coils.Count);
             Assert.Equal("DO Bit 7", coils[19].regName);
-            Assert.Empty(inputs);
+            Assert.Equal(new[] { "DI Counter 0", "DI Counter 1", "DI Counter 2", "DI Counter 3" }, inputs.Select(r => r.regName));
             Assert.Empty(holding);
+
+            foreach (string id in new[] { "7080D", "7080B", "7080BD", "7084B" })
+                Assert.True(CmdParser.LoadSupportServiceRegister(LoadModule(id, 1), services, discrete, coils, inputs, holding), id);
         }
 
         [Fact]
@@ -254,6 +267,7 @@ namespace LANNOTRA.Tests
             io.slotLocate = 7;
             Assert.True(CmdParser.GetCmdByName(io, ref config));
             Assert.Equal(string.Empty, config.cmd);
+            Assert.Equal(0x0f, CmdParser.GetSimpleAI_AlarmStatus_DIO(io, ref p, ref alarm, ref doVal, ref diVal));
         }
     }
 }

@@ -91,13 +91,13 @@ namespace LANNOTRA
             else if (p.cmdName.IndexOf("Read DI Counter") >= 0)
             {
                 b = true;
-                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.Length - 1, 1), 16);
+                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.LastIndexOf(' ') + 1), 16);
                 ReadDICntCmd(io, ref p, chIndex);
             }
             else if (p.cmdName.IndexOf("Clear DI Counter") >= 0)
             {
                 b = true;
-                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.Length - 1, 1), 16);
+                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.LastIndexOf(' ') + 1), 16);
                 ClearDICntCmd(io, ref p, chIndex);
             }
             else if (p.cmdName == "Read DI")
@@ -123,7 +123,7 @@ namespace LANNOTRA
             else if (p.cmdName.IndexOf("Write DO Bit") >= 0)
             {
                 b = true;
-                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.Length - 1, 1), 16);
+                chIndex = Convert.ToInt16(p.cmdName.Substring(p.cmdName.LastIndexOf(' ') + 1), 16);
                 WriteDOBitCmd(io, ref p, chIndex);
             }
             else if (p.cmdName == "Read DO")
@@ -1065,8 +1065,12 @@ namespace LANNOTRA
             {
                 case "87082":
                 case "7080":
+                case "7080D":
+                case "7080B":
+                case "7080BD":
                 case "87084":
                 case "7084":
+                case "7084B":
                 case "87002":
                 case "7002":
                 case "tAD4P2C2":
@@ -1301,6 +1305,7 @@ namespace LANNOTRA
                             MemoryReg inReg6 = new MemoryReg("DI Counter " + si.ToString());
                             inReg6.regType = RegType.Input;
                             inReg6.RegCount = 2;
+                            InputRegs.Add(inReg6);
 
                             MemoryReg inReg7 = new MemoryReg("Clear DI Counter " + si.ToString());
                             inReg7.regType = RegType.Coil;
@@ -1531,7 +1536,9 @@ namespace LANNOTRA
         }
         public static void ReadAICmd(CIO io, ref CmdDebug p, Int16 chIndex)//Byte chIndex)
         {
-            if (io.useProtocol < 1)
+            if (chIndex == -1)//***Read AI: the module's whole AI reading
+                ReadAI_ALLCmd(io, ref p);
+            else if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
                 string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
@@ -3192,8 +3199,6 @@ namespace LANNOTRA
                                 retVal = 0;
                             }
                         }
-
-                        retVal = 0;
                     }
                     if (!io.isOffline)
                     {
