@@ -1,5 +1,5 @@
 // Stand-in for a real I/O module behind a serial-to-Ethernet gateway, a test double and not a device driver: one
-// simulated module on a TCP port of this machine that keeps DO, DI, alarm mode and the high and low latch bytes, and
+// simulated module on a TCP port of this machine that keeps 32 DO, DI, alarm mode and the high and low latch bytes, and
 // answers DCON lines and Modbus RTU / ASCII frames to its own address from that state (another address: no reply).
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,8 @@ namespace Stubs
     public class ModuleSim
     {
         public string id;
-        public byte address, DO, DI, alarmMode, hiLatch, loLatch;//alarmMode S: 0 off, 1 momentary, 2 latch
+        public byte address, DI, alarmMode, hiLatch, loLatch;//alarmMode S: 0 off, 1 momentary, 2 latch
+        public uint DO;//DO bits 0-31, Modbus coils 0-31; DCON replies carry its low byte
         readonly TcpListener listener;
 
         public ModuleSim(int port, string id, byte address, byte di, byte hiLatch, byte loLatch)
@@ -100,7 +101,7 @@ namespace Stubs
                 if (body == "DI")
                 {
                     bool singleAI = Array.Exists(new[] { "7011", "7012", "7013", "7014", "7016" }, m => id.StartsWith(m));
-                    reply = singleAI ? string.Format("!{0}{1}{2:X2}{3:X2}", aa, alarmMode, DO, DI) : string.Format("!{0}{1:X2}{2:X2}", aa, DO, DI);
+                    reply = singleAI ? string.Format("!{0}{1}{2:X2}{3:X2}", aa, alarmMode, (byte)DO, DI) : string.Format("!{0}{1:X2}{2:X2}", aa, (byte)DO, DI);
                 }
                 else if (body.StartsWith("DO") && body.Length == 4)
                 {
@@ -118,13 +119,12 @@ namespace Stubs
             return Encoding.ASCII.GetBytes(reply + "\r");
         }
 
-        static int Bit(byte value, int i) => (value >> i) & 1;
+        static int Bit(uint value, int i) => (int)(value >> i) & 1;
 
         // the coil at addr, -1 where none is mapped
         int Coil(int addr)
         {
-            if (addr < 8) return Bit(DO, addr);
-            if (addr >= 0x20 && addr < 0x28) return Bit(DO, addr - 0x20);
+            if (DOBit(addr) >= 0) return Bit(DO, DOBit(addr));
             if (addr == 0x105) return alarmMode != 0 ? 1 : 0;
             if (addr == 0x106) return alarmMode == 2 ? 1 : 0;
             if ((addr & ~7) == 0x120 || (addr & ~7) == 0x2E0) return Bit(loLatch, addr & 7);
@@ -132,7 +132,10 @@ namespace Stubs
             return -1;
         }
 
-        static bool IsDOCoil(int addr) => addr < 8 || (addr >= 0x20 && addr < 0x28);
+        // the DO bit that the coil at addr reads and writes, -1 where it is no DO coil
+        static int DOBit(int addr) => addr < 32 ? addr : addr < 0x28 ? addr - 0x20 : -1;
+
+        void SetDO(int bit, bool on) => DO = on ? DO | 1u << bit : DO & ~(1u << bit);
 
         // the reply to a request of address, function and data, without its check; null for another address
         byte[] Modbus(byte[] req)
@@ -162,19 +165,15 @@ namespace Stubs
             }
             if (fn == 3 && count == 1 && (start & ~7) == 0x2C0)
                 return new byte[] { address, fn, 2, hiLatch, loLatch };
-            if (fn == 5 && IsDOCoil(start))
+            if (fn == 5 && DOBit(start) >= 0)
             {
-                int bit = start & 7;
-                DO = (byte)(count == 0xFF00 ? DO | (1 << bit) : DO & ~(1 << bit));
+                SetDO(DOBit(start), count == 0xFF00);
                 return req[..6];
             }
-            if (fn == 0x0F && IsDOCoil(start) && IsDOCoil(start + count - 1))
+            if (fn == 0x0F && DOBit(start) >= 0 && DOBit(start + count - 1) >= 0)
             {
                 for (int i = 0; i < count; i++)
-                {
-                    int bit = (start + i) & 7;
-                    DO = (byte)(Bit(req[7 + i / 8], i % 8) == 1 ? DO | (1 << bit) : DO & ~(1 << bit));
-                }
+                    SetDO(DOBit(start + i), Bit(req[7 + i / 8], i % 8) == 1);
                 return req[..6];
             }
             return Exception(fn);

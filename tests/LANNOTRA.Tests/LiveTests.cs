@@ -92,6 +92,13 @@ namespace LANNOTRA.Tests
             Assert.Equal(0, CmdParser.GetMulti_AI_DOStatus(Module("7005", 0), ref p, ref dOVal, bits));
             Assert.Equal("!012501", p.rec);
             Assert.Equal(0x25, dOVal);
+
+            sim.DO = 0x1002;
+            bits = new Byte[13];
+            Assert.Equal(0, CmdParser.GetMulti_AI_DOStatus(Module("7042", 1), ref p, ref dOVal, bits));
+            Assert.Equal("01 01 00 00 00 0D", p.cmd);
+            Assert.Equal(0x1002, dOVal);
+            Assert.Equal("0100000000001", string.Join("", bits));
         }
 
         [Fact]
@@ -108,6 +115,10 @@ namespace LANNOTRA.Tests
             Assert.Equal("01 05 00 03 FF 00", Protocol.ModbusByteToStr(recv, 6));
             Assert.Equal(0, CmdParser.GetSimpleAI_AlarmStatus_DIO(io, ref p, ref alarm, ref doVal, ref diVal));
             Assert.Equal(0x08, doVal);
+
+            io.useProtocol = 3;
+            send = Protocol.ModbusStrToByte("01 05 01 00 FF 00");
+            Assert.Equal(1, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref retWdt));
 
             io = Module("7012", 0);
             string reply = string.Empty;

@@ -26,7 +26,7 @@ namespace LANNOTRA
             }
             return retVal;
         }
-        //sends the first sendLen bytes as a Modbus RTU (useProtocol 1) or ASCII (3) frame, the reply bytes go into recv; 0 on a reply
+        //sends the first sendLen bytes as a Modbus RTU (useProtocol 1) or ASCII (3) frame, the reply bytes go into recv; 0 on a reply, 1 on none or on an exception reply
         public static Int16 doModbusCmd(CIO io, CmdDebug p, Int16 sendLen, Byte[] send, ref Int16 response, Byte[] recv, ref Int16 retWdt)
         {
             Int16 retVal;
@@ -47,6 +47,8 @@ namespace LANNOTRA
                     Byte[] data = Convert.FromHexString(Encoding.ASCII.GetString(line, 1, count - 3));
                     data.CopyTo(recv, 0);
                     count = (Int16)data.Length;
+                    if ((data[1] & 0x80) != 0)
+                        retVal = 1;//an exception reply
                 }
             }
             else
