@@ -53,7 +53,7 @@ namespace LANNOTRA
             if (io.useProtocol == 1)
                 p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2} {6:X2}{7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, bitCnt / 256, bitCnt % 256, byteCnt, exStr);
             else
-                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}{6:X2}{7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, bitCnt / 256, bitCnt % 256, byteCnt, exStr);
+                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}{6:X2}{7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, bitCnt / 256, bitCnt % 256, byteCnt, exStr.Replace(" ", ""));
         }
         /* 6 */
         public static void toModWriteInt(CIO io, ref CmdDebug p, ushort refAddr, short IntVal)  // 06
@@ -73,12 +73,12 @@ namespace LANNOTRA
             byte[] v = new byte[4];
             string exStr = string.Empty;
             Buffer.BlockCopy(r, 0, v, 0, 4);
-            for (int i = 0; i < 4; i++)
-                exStr += string.Format(" {0:X2}", v[i]);
+            for (int i = 0; i < 4; i++)//v is low byte first: send the low word first, each register high byte first
+                exStr += string.Format(" {0:X2}", v[i ^ 1]);
             if (io.useProtocol == 1)
                 p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2} {6:X2} {7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, cnt / 256, cnt % 256, cnt * 2, exStr);
             else
-                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}{6:X2}{7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, cnt / 256, cnt % 256, cnt * 2, exStr);
+                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}{6:X2}{7}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, cnt / 256, cnt % 256, cnt * 2, exStr.Replace(" ", ""));
         }
         public static short toModResponseLength(byte[] sendBuf, byte[] recBuf)
         {

@@ -84,6 +84,7 @@ namespace LANNOTRA.Tests
             io = LoadModule("7044", 3);
             Assert.Equal(":010400020001", Cmd(io, "Read DI Counter 2"));
             Assert.Equal(":010100000008", Cmd(io, "Read DO"));
+            Assert.Equal(":010F000000080100", Cmd(io, "Write DO"));
 
             io = LoadModule("87211", 0);
             Assert.Equal("#01", Cmd(io, "Read GPS"));
@@ -202,7 +203,7 @@ namespace LANNOTRA.Tests
             CmdParser.SetPWMDuty(mod, ref p, 1);
             Assert.Equal("01 06 02 0D 01 F4", p.cmd);
             CmdParser.SetPWMFrequency(mod, ref p, 1);
-            Assert.Equal("01 10 02 E2 00 02 04  E8 03 00 00", p.cmd);
+            Assert.Equal("01 10 02 E2 00 02 04  03 E8 00 00", p.cmd);
             Assert.Equal(11, Protocol.ModbusStrToByte(p.cmd).Length);
 
             CmdParser.SetLEDDataCmd(io, ref p, "1234");

@@ -31,7 +31,7 @@ namespace LANNOTRA.Tests
             ModUtil.toModWriteInt(rtu, ref p, 0x20, -1);
             Assert.Equal("01 06 00 20 FF FF", p.cmd);
             ModUtil.toModWriteLong(ascii, ref p, 0x02E0, 0x12345678);
-            Assert.Equal(":011002E0000204 78 56 34 12", p.cmd);
+            Assert.Equal(":011002E000020456781234", p.cmd);
         }
 
         [Fact]

@@ -1252,7 +1252,7 @@ namespace LANNOTRA
                         while (si < io.module.aiCh)
                         {
                             MemoryReg inRegAI = new MemoryReg("AI " + si.ToString());
-                            inRegAI.regType = RegType.Holding;
+                            inRegAI.regType = RegType.Input;
                             inRegAI.RegCount = 2;
                             InputRegs.Add(inRegAI);
                             si++;
@@ -1335,7 +1335,7 @@ namespace LANNOTRA
                         while (si < io.module.aoCh)
                         {
                             MemoryReg outReg = new MemoryReg("AO " + si.ToString());
-                            outReg.regType = RegType.Input;
+                            outReg.regType = RegType.Holding;
                             outReg.RegCount = 2;
                             HoldRegs.Add(outReg);
                             si++;
@@ -1752,7 +1752,6 @@ namespace LANNOTRA
             {
                 case -1:
                 case 0:
-                    if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
                         string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
@@ -3069,7 +3068,7 @@ namespace LANNOTRA
                         p.cmd = string.Format("{0:X2} {1:X2} 01 30 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                         send = Protocol.ModbusStrToByte(p.cmd);
                         recvData = new Byte[1024];
-                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
                         if (retVal == 0)
                         {
                             HiCh = recvData[3];
@@ -3109,7 +3108,7 @@ namespace LANNOTRA
                         p.cmd = string.Format("{0:X2} {1:X2} 02 C0 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                         send = Protocol.ModbusStrToByte(p.cmd);
                         recvData = new Byte[1024];
-                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
                         if (retVal == 0)
                         {
                             HiCh = recvData[3];
@@ -3271,7 +3270,7 @@ namespace LANNOTRA
                         p.cmd = string.Format("{0:X2} {1:X2} 00 20 00 {2:X2}", io.netAddress, FunCode2, io.module.doCh);
                     send = Protocol.ModbusStrToByte(p.cmd);
                     recvData = new Byte[1024];
-                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
                     if (retVal == 0)
                     {
                         doVal = recvData[3];
@@ -3289,7 +3288,7 @@ namespace LANNOTRA
                     p.cmd = string.Format("{0:X2} {1:X2} 01 05 00 02", io.netAddress, FunCode);
                     send = Protocol.ModbusStrToByte(p.cmd);
                     recvData = new Byte[1024];
-                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
                     if (retVal == 0)
                     {
                         if (recvData[3] == 3)
@@ -3339,7 +3338,6 @@ namespace LANNOTRA
             {
                 case -1:
                 case 0:
-                    if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
                         string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
