@@ -15,16 +15,16 @@ namespace LANNOTRA
         public static void toModReadCoilsCmd(CIO io, ref CmdDebug p, short fnCode, ushort refAddr, short bitCnt)
         {
             if (io.useProtocol == 1)
-                p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (byte)(bitCnt / 256) & 0xff, (byte)(bitCnt % 256) & 0xff);
+                p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (bitCnt / 256) & 0xff, (bitCnt % 256) & 0xff);
             else
-                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (byte)(bitCnt / 256) & 0xff, (byte)(bitCnt % 256) & 0xff);
+                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (bitCnt / 256) & 0xff, (bitCnt % 256) & 0xff);
         }
         public static void toModReadRegistersCmd(CIO io, ref CmdDebug p, short fnCode, ushort refAddr, short wordCnt)
         {
             if (io.useProtocol == 1)
-                p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (byte)(wordCnt / 256) & 0xff, (byte)(wordCnt % 256) & 0xff);
+                p.cmd = string.Format("{0:X2} {1:X2} {2:X2} {3:X2} {4:X2} {5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (wordCnt / 256) & 0xff, (wordCnt % 256) & 0xff);
             else
-                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (byte)(wordCnt / 256) & 0xff, (byte)(wordCnt % 256) & 0xff);
+                p.cmd = string.Format(":{0:X2}{1:X2}{2:X2}{3:X2}{4:X2}{5:X2}", io.netAddress, fnCode, refAddr / 256, refAddr % 256, (wordCnt / 256) & 0xff, (wordCnt % 256) & 0xff);
         }
         public static void toModWriteSingleCoilCmd(CIO io, ref CmdDebug p, ushort refAddr, bool bitStatus)        
         {

@@ -1,6 +1,5 @@
 using System;
-using 
-System.Text;
+using System.Text;
 using System.Timers;
 using System.Collections.Generic;
 using LANNOTRA;
@@ -1433,7 +1432,7 @@ namespace LANNOTRA
             idxAI = 0;
             while (idxAI < io.module.aiCh)
             {
-                iCh = iCh | (0x01u << (Byte)idxAI);
+                iCh = iCh | (0x01u << idxAI);
                 idxAI++;
             }
             if (io.useProtocol < 1)
@@ -2787,7 +2786,7 @@ namespace LANNOTRA
             }
             else
             {
-                UInt16 StartAddr = (UInt16)(0X0320 + (UInt16)chIndex);
+                UInt16 StartAddr = (UInt16)(0x0320 + chIndex);
                 ModUtil.toModReadRegistersCmd(io, ref p, 0x03, StartAddr, 1);
             }
         }
@@ -2956,7 +2955,7 @@ namespace LANNOTRA
                     {
                         dOVal = 0;
                         for (int i = 0; i < retByte; i++)
-                            dOVal += (Int16)((Int16)(recvData[3 + i]) << (i * 8));
+                            dOVal += (Int16)(recvData[3 + i] << (i * 8));
                         Protocol.toBinary((UInt32)dOVal, io.module.doCh, bitArr);
                         p.responseTime = retWdt;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
