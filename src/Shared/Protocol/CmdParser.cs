@@ -1575,7 +1575,7 @@ namespace LANNOTRA
             }
             else
             {
-                ModUtil.toModReadRegistersCmd(io, ref p, 4, (ushort)chIndex, 1);
+                ModUtil.toModReadRegistersCmd(io, ref p, ModUtil.readAIRegisters, (ushort)chIndex, 1);
             }
         }
         public static void ReadAI_ALLCmd(CIO io, ref CmdDebug p)
@@ -1596,7 +1596,7 @@ namespace LANNOTRA
             }
             else
             {
-                ModUtil.toModReadRegistersCmd(io, ref p, 4, 0, io.module.aiCh);
+                ModUtil.toModReadRegistersCmd(io, ref p, ModUtil.readAIRegisters, 0, io.module.aiCh);
             }
         }
         public static void GetCJCTemperatureCmd(CIO io, ref CmdDebug p)
@@ -1618,7 +1618,7 @@ namespace LANNOTRA
             }
             else
             {
-                ModUtil.toModReadRegistersCmd(io, ref p, 4, 128, 1);
+                ModUtil.toModReadRegistersCmd(io, ref p, ModUtil.readAIRegisters, 128, 1);
             }
         }
         //Set excitation for 16 channels module
@@ -1807,7 +1807,7 @@ namespace LANNOTRA
             }
             else
             {
-                ModUtil.toModReadCoilsCmd(io, ref p, 0x01, 0x00, io.module.doCh);//Read coils
+                ModUtil.toModReadCoilsCmd(io, ref p, ModUtil.readDOCoils, 0x00, io.module.doCh);//Read coils
             }
         }
         //for remote IO only, Read AI/DI channel(s)
@@ -1846,12 +1846,12 @@ namespace LANNOTRA
                 //DIx channels are start from 0x0020 
                 if (io.module.ID.IndexOf("t") >= 0 || io.module.ID == "7024R")
                 {
-                    ModUtil.toModReadCoilsCmd(io, ref p, 0x02, 32, io.module.diCh);//Read coils;
+                    ModUtil.toModReadCoilsCmd(io, ref p, ModUtil.readDICoils, 32, io.module.diCh);//Read coils;
                 }
                 else
                 {
                     //DIx and DOx are start from 0x0000 
-                    ModUtil.toModReadCoilsCmd(io, ref p, 0x02, 0x00, io.module.diCh);//Read coils;
+                    ModUtil.toModReadCoilsCmd(io, ref p, ModUtil.readDICoils, 0x00, io.module.diCh);//Read coils;
                 }
             }
         }
@@ -2557,7 +2557,7 @@ namespace LANNOTRA
             else
             {
                 UInt16 StartAddr = 0;
-                Int16 FunCode = 0x03;
+                Int16 FunCode = ModUtil.readAORegisters;
                 if (io.module.aiCh > 0)
                 {
                     StartAddr = 0x20;
@@ -2595,7 +2595,7 @@ namespace LANNOTRA
             }
             else//modbus
             {
-                Int16 FunCode = 0x03;
+                Int16 FunCode = ModUtil.readAORegisters;
                 UInt16 StartAddr = (UInt16)(chIndex);
                 ModUtil.toModReadRegistersCmd(io, ref p, FunCode, StartAddr, 1);
             }
@@ -2867,7 +2867,7 @@ namespace LANNOTRA
         public static void GetPWMDO(CIO io, ref CmdDebug p)
         {
             UInt16 StartAddr = 0;
-            ModUtil.toModReadCoilsCmd(io, ref p, 0x01, StartAddr, io.module.pwmCh);//Read coils
+            ModUtil.toModReadCoilsCmd(io, ref p, ModUtil.readDOCoils, StartAddr, io.module.pwmCh);//Read coils
         }
         public static void GetPWMDI(CIO io, ref CmdDebug p)
         {
@@ -2946,7 +2946,7 @@ namespace LANNOTRA
                     break;
                 case 1:
                 case 3:
-                    Int16 FunCode = 0x01;
+                    Int16 FunCode = ModUtil.readDOCoils;
                     p.cmd = string.Format("{0:X2} {1:X2} 00 00 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                     Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                     Byte[] recvData = new Byte[1024];
@@ -3241,7 +3241,7 @@ namespace LANNOTRA
                     break;
                 case 1:
                 case 3:
-                    short FunCode1 = 0x02;
+                    short FunCode1 = ModUtil.readDICoils;
                     if (io.module.ID == "7002" || io.module.ID =="2002" || io.module.ID.IndexOf("026") >= 0 || io.module.ID == "tAD4P2C2" || io.module.ID=="XV308" || io.module.ID=="XV310")
                         p.cmd = string.Format("{0:X2} {1:X2} 00 20 00 {2:X2}", io.netAddress, FunCode1, io.module.diCh);
                     else
@@ -3262,7 +3262,7 @@ namespace LANNOTRA
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                     }
 
-                    short FunCode2 = 0x01;
+                    short FunCode2 = ModUtil.readDOCoils;
                     if (io.module.ID == "7002" || io.module.ID == "2002" || io.module.ID.IndexOf("026") >= 0 || io.module.ID == "tAD4P2C2" || io.module.ID == "XV308" || io.module.ID == "XV310")
                         p.cmd = string.Format("{0:X2} {1:X2} 00 00 00 {2:X2}", io.netAddress, FunCode2, io.module.doCh);
                     else
