@@ -1385,7 +1385,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = "$" + string.Format("{0:X2}", io.netAddress) + "F";
-                string RespAddr = string.Empty;
                 p.cmd = cmd;
             }
             else
@@ -1400,7 +1399,6 @@ namespace LANNOTRA
         public static void GetINIPinCmd(CIO io, ref CmdDebug p)
         {
             string cmd = string.Empty;//command string
-            string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
             if (io.module.moduleType == -1)
             {
                 if (io.isRemote)
@@ -1413,7 +1411,6 @@ namespace LANNOTRA
         public static void GetModuleConfigCmd(CIO io, ref CmdDebug p)
         {
             string cmd = string.Empty;//command string
-            string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
             cmd = string.Format("${0:X2}2", io.netAddress);
             p.cmd = cmd;
         }
@@ -1438,7 +1435,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.aiCh > 8 && io.module.aiCh < 16)
@@ -1510,7 +1506,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.ID == "87016")
@@ -1540,7 +1535,6 @@ namespace LANNOTRA
             else if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.aiCh > 2 && io.module.aiCh <= 16)
@@ -1583,7 +1577,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = "#" + string.Format("{0:X2}", io.netAddress);
@@ -1604,7 +1597,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
 
                 if (io.module.moduleType == -1)
                 {
@@ -1630,7 +1622,6 @@ namespace LANNOTRA
                 case -1:
                 case 0:
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                     if (io.module.moduleType == -1)
                     {
                         if (aovalue >= 0)
@@ -1668,7 +1659,6 @@ namespace LANNOTRA
                 if (io.useProtocol < 1)
                 {
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
 
                     if (io.module.moduleType == -1)
                     {
@@ -1705,12 +1695,9 @@ namespace LANNOTRA
         public static void WriteDOBitCmd(CIO io, ref CmdDebug p, int chIndex)
         {
             int val = 1;
-            Int16 RespByte;
-            RespByte = DIOProtocol.toByte(io.module.doCh);
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (chIndex < 8)
@@ -1753,7 +1740,6 @@ namespace LANNOTRA
                 case 0:
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("@{0:X2}DO{1:X2}", io.netAddress, val);
@@ -1767,7 +1753,6 @@ namespace LANNOTRA
                     break;
                 case 1:
                 case 3:
-                    short FunCode = 0x05;
                     UInt16 StartAddr = 0;
                     if (io.module.ID == "7005" || io.module.ID.IndexOf("026") >= 0 || io.module.ID == "7002" || io.module.ID=="2002")
                     {
@@ -1784,14 +1769,9 @@ namespace LANNOTRA
         }
         public static void ReadDOCmd(CIO io, ref CmdDebug p)
         {
-            Int16 RespByte;
-            RespByte = DIOProtocol.toByte(io.module.doCh);
-            if (io.module.doCh < 8)
-                RespByte = 0x01;
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.ID == "WDT03")
@@ -1813,19 +1793,9 @@ namespace LANNOTRA
         //for remote IO only, Read AI/DI channel(s)
         public static void ReadDICmd(CIO io, ref CmdDebug p)
         {
-            Int16 retByte;
-            Int16 ReqByte;
-            retByte = DIOProtocol.toByte(io.module.doCh);
-            if (io.module.doCh < 8 && io.module.doCh > 0)
-                retByte = 0x01;
-            ReqByte = DIOProtocol.toByte(io.module.diCh);
-            if (io.module.diCh < 8 && io.module.diCh > 0)
-                ReqByte = 0x01;
-
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.ID == "WDT03")
@@ -1861,7 +1831,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.diCh <= 16)
@@ -1896,12 +1865,10 @@ namespace LANNOTRA
             }
             else
             {
-                Int16 FunCode = 0x03;//Default use funcion code 3           
                 //DIOs channels are start from 0
                 UInt16 StartAddr = 0;
                 if (io.module.aiCh > 0 && io.module.ID != "Z2026")
                 {
-                    FunCode = 0x03;
                     if (io.module.ID == "7002")
                         StartAddr = (UInt16)(96 + chIndex);
                     else if (io.module.ID == "tAD4P2C2")
@@ -1912,7 +1879,6 @@ namespace LANNOTRA
                 }
                 else if (io.module.ID == "Z2026" || io.module.ID == "7024R" || io.module.ID == "ZT-2026" || io.module.ID == "7026")
                 {
-                    FunCode = 0x03;
                     if (io.module.ID.IndexOf("26") >= 0)
                         StartAddr = (UInt16)((chIndex) * 2 + 128);
                     else
@@ -1921,7 +1887,6 @@ namespace LANNOTRA
                 }
                 else
                 {
-                    FunCode = 0x04;
                     StartAddr = (UInt16)(chIndex);
                     ModUtil.toModReadRegistersCmd(io, ref p, 0x04, StartAddr, 1);
                 }
@@ -1933,7 +1898,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.diCh <= 16)
@@ -2000,14 +1964,9 @@ namespace LANNOTRA
         public static void ReadDILatchCmd(CIO io, ref CmdDebug p, int HiLo)
         {
             UInt16 StartAddr = 0;
-            Int16 lwnDI = 0;                //Number of DIs
-            Int16 retByte = 0;
-            retByte = DIOProtocol.toByte(io.module.doCh);
-            lwnDI = DIOProtocol.toByte(io.module.diCh);
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = string.Format("${0:X2}L{1}", io.netAddress, HiLo);
@@ -2042,7 +2001,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
 
                 if (io.module.moduleType == -1)
                 {
@@ -2079,7 +2037,6 @@ namespace LANNOTRA
             {
                 string tempH = string.Empty;
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.ID.Substring(0, 1) == "X")
@@ -2306,7 +2263,6 @@ namespace LANNOTRA
             {
                 string tempH = string.Empty;
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     if (io.module.ID.Substring(0, 1) == "X")
@@ -2526,7 +2482,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType < 0)
                 {
                     //----::For 87022 by all channel
@@ -2576,7 +2531,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType < 0)
                 {
                     //for 87024 by one channel
@@ -2606,7 +2560,6 @@ namespace LANNOTRA
             {
                 string cmd = string.Empty;
 
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 cmd = string.Format("~{0:X2}2", io.netAddress);
                 p.cmd = cmd;
             }
@@ -2671,7 +2624,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("${0:X2}C{1:X1}D{2:00.0}", io.netAddress, chIndex, aovalue);
@@ -2691,7 +2643,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = string.Format("${0:X2}C{1:X1}D", io.netAddress, chIndex);
@@ -2714,7 +2665,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("${0:X2}C{1:X1}F{2:000000}", io.netAddress, chIndex, aovalue);
@@ -2734,7 +2684,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = string.Format("${0:X2}C{1:X1}F", io.netAddress, chIndex);
@@ -2757,7 +2706,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("${0:X2}C{1:X1}P{2:X4}", io.netAddress, chIndex, aovalue);
@@ -2777,7 +2725,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = string.Format("${0:X2}C{1:X1}P", io.netAddress, chIndex);
@@ -2799,7 +2746,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("@{0:X2}DO{1:X2}", io.netAddress, enStatus);
@@ -2829,7 +2775,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("${0:X2}Y{1:X1}", io.netAddress, enSync);
@@ -2856,7 +2801,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = string.Format("@{0:X2}DI", io.netAddress);
@@ -2885,7 +2829,6 @@ namespace LANNOTRA
                     if (io.module.moduleType == -1)
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             if (io.module.ID == "7011")
@@ -2979,7 +2922,6 @@ namespace LANNOTRA
                 case -1:
                 case 0:
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                     if (io.module.moduleType == -1)
                     {
                         cmd = string.Format("#{0:X2}", io.netAddress);
@@ -3312,7 +3254,6 @@ namespace LANNOTRA
             if (io.useProtocol < 1)
             {
                 string cmd = string.Empty;//command string
-                string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                 if (io.module.moduleType == -1)
                 {
                     cmd = "#" + string.Format("{0:X2}", io.netAddress) + string.Format("{0:X1}", chIndex);
@@ -3325,7 +3266,6 @@ namespace LANNOTRA
             }
             else//***Modbus
             {
-                Int16 FunCode = 0x04;
                 UInt16 StartAddr = (UInt16)(chIndex * 2);
                 ModUtil.toModReadRegistersCmd(io, ref p, 0x04, StartAddr, 2);
             }
@@ -3339,7 +3279,6 @@ namespace LANNOTRA
                 case 0:
                     {
                         string cmd = string.Empty;//command string
-                        string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
                         if (io.module.moduleType == -1)
                         {
                             cmd = string.Format("${0:X2}6{1:X1}", io.netAddress, chIndex);
@@ -3354,7 +3293,6 @@ namespace LANNOTRA
                 case 1:
                 case 3:
                     UInt16 StartAddr = 0;
-                    Int16 FunCode = 0x05;
                     if (io.module.ID.IndexOf("7088") >= 0)
                         StartAddr = (UInt16)(0x40 + (Byte)chIndex);
                     else if (io.module.ID == "7084")
