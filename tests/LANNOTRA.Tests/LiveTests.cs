@@ -110,19 +110,19 @@ namespace LANNOTRA.Tests
             Assert.True(CmdParser.GetCmdByName(io, ref p));
             Byte[] send = Protocol.ModbusStrToByte(p.cmd);
             Byte[] recv = new Byte[256];
-            Int16 response = 0, retWdt = 0, alarm = 0, doVal = -1, diVal = -1;
-            Assert.Equal(0, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref retWdt));
+            Int16 response = 0, responseTime = 0, alarm = 0, doVal = -1, diVal = -1;
+            Assert.Equal(0, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref responseTime));
             Assert.Equal("01 05 00 03 FF 00", Protocol.ModbusByteToStr(recv, 6));
             Assert.Equal(0, CmdParser.GetSimpleAI_AlarmStatus_DIO(io, ref p, ref alarm, ref doVal, ref diVal));
             Assert.Equal(0x08, doVal);
 
             io.useProtocol = 3;
             send = Protocol.ModbusStrToByte("01 05 01 00 FF 00");
-            Assert.Equal(1, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref retWdt));
+            Assert.Equal(1, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref responseTime));
 
             io = Module("7012", 0);
             string reply = string.Empty;
-            Assert.Equal(0, IOAPI.doDCONCmd(io, p, ref response, "@01DO03", ref reply, ref retWdt));
+            Assert.Equal(0, IOAPI.doDCONCmd(io, p, ref response, "@01DO03", ref reply, ref responseTime));
             Assert.Equal("!01", reply);
             Assert.Equal(3, response);
             Assert.Equal(0, CmdParser.GetSimpleAI_AlarmStatus_DIO(io, ref p, ref alarm, ref doVal, ref diVal));
@@ -160,8 +160,8 @@ namespace LANNOTRA.Tests
             Assert.True(CmdParser.GetCmdByName(io, ref p));
             Byte[] send = Protocol.ModbusStrToByte(p.cmd);
             Byte[] recv = new Byte[256];
-            Int16 response = 0, retWdt = 0;
-            Assert.Equal(0, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref retWdt));
+            Int16 response = 0, responseTime = 0;
+            Assert.Equal(0, IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recv, ref responseTime));
             Assert.Equal(5, response);
             Assert.Equal("01 C6 01", Protocol.ModbusByteToStr(recv, 3));
         }

@@ -2854,7 +2854,7 @@ namespace LANNOTRA
         public static Int16 GetMulti_AI_DOStatus(CIO io, ref CmdDebug p, ref Int16 dOVal, Byte[] bitArr)
         {
             Int16 retVal = 0;
-            Int16 retWdt = 0;
+            Int16 responseTime = 0;
             Int16 response = 0;
             Int16 retByte;
             p.cmdType = -1;
@@ -2864,22 +2864,22 @@ namespace LANNOTRA
                 case -1:
                 case 0:
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
+                    string reply = string.Empty;//reply received
                     if (io.module.moduleType == -1)
                     {
                         cmd = string.Format("@{0:X2}DI", io.netAddress);//Read DI output
                     }
                     p.cmd = cmd;
                     retVal = IOAPI.doDCONCmd(io, p, ref response, cmd,
-                        ref lwstrCmdAddr, ref retWdt);
+                        ref reply, ref responseTime);
                     if (retVal == 0)
                     {
-                        p.responseTime = retWdt;
-                        p.rec = lwstrCmdAddr;
-                        if (lwstrCmdAddr[0] == '!')
+                        p.responseTime = responseTime;
+                        p.rec = reply;
+                        if (reply[0] == '!')
                         {
                             //***dOVal,4 channels only
-                            dOVal = Convert.ToInt16(lwstrCmdAddr.Substring(3, 2), 16);
+                            dOVal = Convert.ToInt16(reply.Substring(3, 2), 16);
                             Protocol.toBinary((UInt32)dOVal, io.module.doCh, bitArr);
                             retVal = 0;
                         }
@@ -2893,20 +2893,20 @@ namespace LANNOTRA
                     p.cmd = string.Format("{0:X2} {1:X2} 00 00 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                     Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                     Byte[] recvData = new Byte[1024];
-                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                     if (retVal == 0)
                     {
                         dOVal = 0;
                         for (int i = 0; i < retByte; i++)
                             dOVal += (Int16)(recvData[3 + i] << (i * 8));
                         Protocol.toBinary((UInt32)dOVal, io.module.doCh, bitArr);
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                         retVal = 0;
                     }
                     else
                     {
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                     }
                     break;
@@ -2938,7 +2938,7 @@ namespace LANNOTRA
         public static Int16 GetAIAlarmON_HiLo(CIO io, ref CmdDebug p, Int16 chIndex, ref Int16 HiCh, ref Int16 LoCh, Byte[] HiBitArr, Byte[] LoBitArr)
         {
             Int16 retVal = 0;
-            Int16 retWdt = 0;
+            Int16 responseTime = 0;
             Int16 response = 0;
             p.cmdType = -1;
             switch (io.useProtocol)
@@ -2946,7 +2946,7 @@ namespace LANNOTRA
                 case -1:
                 case 0:
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
+                    string reply = string.Empty;//reply received
                     if (io.module.moduleType == -1)
                     {
                         if (chIndex == -1)
@@ -2957,23 +2957,23 @@ namespace LANNOTRA
                     p.cmd = cmd;
                     if (io.isOffline)
                     {
-                        lwstrCmdAddr = "!010000";
+                        reply = "!010000";
                         retVal = 0;
                     }
                     else
                     {
                         retVal = IOAPI.doDCONCmd(io, p, ref response, p.cmd,
-                            ref lwstrCmdAddr, ref retWdt);
+                            ref reply, ref responseTime);
                     }
                     if (retVal == 0)
                     {
-                        p.responseTime = retWdt;
-                        p.rec = lwstrCmdAddr;
-                        if (lwstrCmdAddr[0] == '!')
+                        p.responseTime = responseTime;
+                        p.rec = reply;
+                        if (reply[0] == '!')
                         {
-                            HiCh = Convert.ToInt16(lwstrCmdAddr.Substring(3, 2), 16);
+                            HiCh = Convert.ToInt16(reply.Substring(3, 2), 16);
                             Protocol.toBinary((UInt32)HiCh, io.module.doCh, HiBitArr);
-                            LoCh = Convert.ToInt16(lwstrCmdAddr.Substring(5, 2), 16);
+                            LoCh = Convert.ToInt16(reply.Substring(5, 2), 16);
                             Protocol.toBinary((UInt32)LoCh, io.module.doCh, LoBitArr);
                             retVal = 0;
                         }
@@ -2991,36 +2991,36 @@ namespace LANNOTRA
 
                         Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                         Byte[] recvData = new Byte[1024];
-                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                         if (retVal == 0)
                         {
                             LoCh = recvData[3];
                             Protocol.toBinary((UInt32)LoCh, io.module.doCh, LoBitArr);
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                             retVal = 0;
                         }
                         else
                         {
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                         }
 
                         p.cmd = string.Format("{0:X2} {1:X2} 01 30 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                         send = Protocol.ModbusStrToByte(p.cmd);
                         recvData = new Byte[1024];
-                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                         if (retVal == 0)
                         {
                             HiCh = recvData[3];
                             Protocol.toBinary((UInt32)HiCh, io.module.doCh, HiBitArr);
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                             retVal = 0;
                         }
                         else
                         {
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                         }
                     }
@@ -3031,36 +3031,36 @@ namespace LANNOTRA
 
                         Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                         Byte[] recvData = new Byte[1024];
-                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                         if (retVal == 0)
                         {
                             LoCh = recvData[3];
                             Protocol.toBinary((UInt32)LoCh, io.module.doCh, LoBitArr);
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                             retVal = 0;
                         }
                         else
                         {
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                         }
 
                         p.cmd = string.Format("{0:X2} {1:X2} 02 C0 00 {2:X2}", io.netAddress, FunCode, io.module.doCh);
                         send = Protocol.ModbusStrToByte(p.cmd);
                         recvData = new Byte[1024];
-                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                         if (retVal == 0)
                         {
                             HiCh = recvData[3];
                             Protocol.toBinary((UInt32)HiCh, io.module.doCh, HiBitArr);
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                             retVal = 0;
                         }
                         else
                         {
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                         }
                     }
@@ -3071,20 +3071,20 @@ namespace LANNOTRA
 
                         Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                         Byte[] recvData = new Byte[1024];
-                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                        retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                         if (retVal == 0)
                         {
                             HiCh = recvData[3];
                             Protocol.toBinary((UInt32)HiCh, io.module.aiCh, HiBitArr);
                             LoCh = recvData[4];
                             Protocol.toBinary((UInt32)LoCh, io.module.aiCh, LoBitArr);
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                             retVal = 0;
                         }
                         else
                         {
-                            p.responseTime = retWdt;
+                            p.responseTime = responseTime;
                             p.rec = Protocol.ModbusByteToStr(recvData, response);
                         }
                     }
@@ -3098,7 +3098,7 @@ namespace LANNOTRA
         public static Int16 GetSimpleAI_AlarmStatus_DIO(CIO io, ref CmdDebug p, ref Int16 AlarmStatus, ref Int16 doVal, ref Int16 diVal)
         {
             Int16 retVal = 0;
-            Int16 retWdt = 0;
+            Int16 responseTime = 0;
             Int16 response = 0;
             p.cmdType = -1;
             switch (io.useProtocol)
@@ -3106,7 +3106,7 @@ namespace LANNOTRA
                 case -1:
                 case 0:
                     string cmd = string.Empty;//command string
-                    string lwstrCmdAddr = string.Empty;//command string address， 2 chars means address by module
+                    string reply = string.Empty;//reply received
                     if (io.module.moduleType == -1)
                     {
                         cmd = string.Format("@{0:X2}DI", io.netAddress);
@@ -3118,7 +3118,7 @@ namespace LANNOTRA
                         string value = string.Empty;
                         if (io.module.ID == "87002" || io.module.ID == "tAD4P2C2")
                         {
-                            lwstrCmdAddr = "!0100000";
+                            reply = "!0100000";
                             retVal = 0;
                         }
                         else
@@ -3131,28 +3131,28 @@ namespace LANNOTRA
                             {
                                 string strTxt = Convert.ToChar(Convert.ToByte(txt.Substring(txt.Length - 3, 2), 16)).ToString();
                                 if (txt.Substring(2, 1) == "D")
-                                    lwstrCmdAddr = "!0100000";
+                                    reply = "!0100000";
                                 else if (txt.IndexOf("M") >= 0)
-                                    lwstrCmdAddr = "!0110000";
+                                    reply = "!0110000";
                                 else if (txt.IndexOf("L") >= 0)
-                                    lwstrCmdAddr = "!0120000";
+                                    reply = "!0120000";
                                 retVal = 0;
                             }
                         }
                     }
                     if (!io.isOffline)
                     {
-                        retVal = IOAPI.doDCONCmd(io, p, ref response, cmd, ref lwstrCmdAddr, ref retWdt);
+                        retVal = IOAPI.doDCONCmd(io, p, ref response, cmd, ref reply, ref responseTime);
                     }
                     if (retVal == 0)
                     {
-                        p.responseTime = retWdt;
-                        p.rec = lwstrCmdAddr;
-                        if (lwstrCmdAddr[0] == '!')
+                        p.responseTime = responseTime;
+                        p.rec = reply;
+                        if (reply[0] == '!')
                         {
-                            AlarmStatus = Convert.ToInt16(lwstrCmdAddr.Substring(3, 1), 16);
-                            doVal = Convert.ToInt16(lwstrCmdAddr.Substring(4, 2), 16);
-                            diVal = Convert.ToInt16(lwstrCmdAddr.Substring(6, 2), 16);
+                            AlarmStatus = Convert.ToInt16(reply.Substring(3, 1), 16);
+                            doVal = Convert.ToInt16(reply.Substring(4, 2), 16);
+                            diVal = Convert.ToInt16(reply.Substring(6, 2), 16);
                             if (io.slotLocate >= 0)
                             {
                                 int idx = -1;
@@ -3190,17 +3190,17 @@ namespace LANNOTRA
                         p.cmd = string.Format("{0:X2} {1:X2} 00 00 00 {2:X2}", io.netAddress, FunCode1, io.module.diCh);
                     Byte[] send = Protocol.ModbusStrToByte(p.cmd);
                     Byte[] recvData = new Byte[1024];
-                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal = IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                     if (retVal == 0)
                     {
                         diVal = recvData[3];
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                         retVal = 0;
                     }
                     else
                     {
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                     }
 
@@ -3211,17 +3211,17 @@ namespace LANNOTRA
                         p.cmd = string.Format("{0:X2} {1:X2} 00 20 00 {2:X2}", io.netAddress, FunCode2, io.module.doCh);
                     send = Protocol.ModbusStrToByte(p.cmd);
                     recvData = new Byte[1024];
-                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                     if (retVal == 0)
                     {
                         doVal = recvData[3];
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                         retVal = 0;
                     }
                     else
                     {
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                     }
 
@@ -3229,20 +3229,20 @@ namespace LANNOTRA
                     p.cmd = string.Format("{0:X2} {1:X2} 01 05 00 02", io.netAddress, FunCode);
                     send = Protocol.ModbusStrToByte(p.cmd);
                     recvData = new Byte[1024];
-                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref retWdt);
+                    retVal |= IOAPI.doModbusCmd(io, p, (Int16)send.Length, send, ref response, recvData, ref responseTime);
                     if (retVal == 0)
                     {
                         if (recvData[3] == 3)
                             AlarmStatus = 2;
                         else
                             AlarmStatus = recvData[3];
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                         retVal = 0;
                     }
                     else
                     {
-                        p.responseTime = retWdt;
+                        p.responseTime = responseTime;
                         p.rec = Protocol.ModbusByteToStr(recvData, response);
                     }
                     break;

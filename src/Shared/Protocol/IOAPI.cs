@@ -14,11 +14,11 @@ namespace LANNOTRA
         const Int32 quietTime = 50;//ms of silence that ends a reply of unknown length
 
         //sends cmd and CR, reply is the answer without its CR; 0 on a reply
-        public static Int16 doDCONCmd(CIO io, CmdDebug p, ref Int16 response, string cmd, ref string reply, ref Int16 retWdt)
+        public static Int16 doDCONCmd(CIO io, CmdDebug p, ref Int16 response, string cmd, ref string reply, ref Int16 responseTime)
         {
             Byte[] recv = new Byte[1024];
             Int16 count = 0;
-            Int16 retVal = transfer(io, Encoding.ASCII.GetBytes(cmd + "\r"), recv, 0, 0x0D, ref count, ref retWdt);
+            Int16 retVal = transfer(io, Encoding.ASCII.GetBytes(cmd + "\r"), recv, 0, 0x0D, ref count, ref responseTime);
             if (retVal == 0)
             {
                 response = (Int16)(count - 1);
@@ -27,7 +27,7 @@ namespace LANNOTRA
             return retVal;
         }
         //sends the first sendLen bytes as a Modbus RTU (useProtocol 1) or ASCII (3) frame, the reply bytes go into recv; 0 on a reply, 1 on none or on an exception reply
-        public static Int16 doModbusCmd(CIO io, CmdDebug p, Int16 sendLen, Byte[] send, ref Int16 response, Byte[] recv, ref Int16 retWdt)
+        public static Int16 doModbusCmd(CIO io, CmdDebug p, Int16 sendLen, Byte[] send, ref Int16 response, Byte[] recv, ref Int16 responseTime)
         {
             Int16 retVal;
             Int16 count = 0;
@@ -41,7 +41,7 @@ namespace LANNOTRA
                 frame[sendLen] = lrc;
                 frame = Encoding.ASCII.GetBytes(":" + Convert.ToHexString(frame, 0, sendLen + 1) + "\r\n");
                 Byte[] line = new Byte[2 * recv.Length + 4];
-                retVal = transfer(io, frame, line, 0, 0x0A, ref count, ref retWdt);
+                retVal = transfer(io, frame, line, 0, 0x0A, ref count, ref responseTime);
                 if (retVal == 0)
                 {
                     Byte[] data = Convert.FromHexString(Encoding.ASCII.GetString(line, 1, count - 3));
@@ -62,14 +62,14 @@ namespace LANNOTRA
                 }
                 frame[sendLen] = (Byte)(crc & 0xFF);
                 frame[sendLen + 1] = (Byte)(crc >> 8);
-                retVal = transfer(io, frame, recv, ModUtil.toModResponseLength(send, recv), 0, ref count, ref retWdt);
+                retVal = transfer(io, frame, recv, ModUtil.toModResponseLength(send, recv), 0, ref count, ref responseTime);
             }
             response = count;
             return retVal;
         }
         //sends frame to io's host and port and reads into recv: want bytes, or up to the byte end when want is 0,
         //or what arrives until the line falls quiet when want is below 0; 1 when no whole reply came, 2 when the link failed
-        static Int16 transfer(CIO io, Byte[] frame, Byte[] recv, Int16 want, Byte end, ref Int16 count, ref Int16 retWdt)
+        static Int16 transfer(CIO io, Byte[] frame, Byte[] recv, Int16 want, Byte end, ref Int16 count, ref Int16 responseTime)
         {
             Stopwatch sw = Stopwatch.StartNew();
             Int16 retVal = 1;
@@ -105,7 +105,7 @@ namespace LANNOTRA
             }
             if (retVal == 1 && want < 0 && count > 0)
                 retVal = 0;//the line fell quiet after a reply of unknown length
-            retWdt = (Int16)sw.ElapsedMilliseconds;
+            responseTime = (Int16)sw.ElapsedMilliseconds;
             return retVal;
         }
     }
